@@ -52,7 +52,7 @@ namespace AppContainer
             }
 
             // Only one old line is dropped per write.
-            if (LogQueue.Count > MaxRigheLog)
+            if (LogQueue.Count >= MaxRigheLog)
             {
                 LogQueue.Dequeue();
             }
@@ -66,7 +66,7 @@ namespace AppContainer
                 Inizializza();
             }
 
-            if (LogQueue.Count > MaxRigheLog)
+            if (LogQueue.Count >= MaxRigheLog)
             {
                 LogQueue.Dequeue();
             }

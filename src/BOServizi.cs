@@ -62,11 +62,11 @@ namespace AppContainer
             
             Servizi WSAppContainer = new Servizi();
             string UrlWSAppContainer;
-            UrlWSAppContainer = Application.Context.Resources.GetString(Resource.String.WS_Url) + "Servizi.asmx";
+            UrlWSAppContainer = Application.Context.Resources.GetString(Resource.String.URL_WebService) + "Servizi.asmx";
 
-            // WS_Timeout is parsed as an integer; a non-numeric resource throws FormatException
+            // TimeOut_WebService is parsed as an integer; a non-numeric resource throws FormatException
             // here.
-            WSAppContainer.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.WS_Timeout));
+            WSAppContainer.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
             WSAppContainer.Url = UrlWSAppContainer;
             WSAppContainer.AuthHeaderValue = WSServizi_Header;
              

@@ -147,8 +147,8 @@ namespace AppContainer {
 							bo.DataGiornata = oggi;
 							bo.AutistaCodice = Convert.ToInt32(AutistaCodice);
 
-							// txtOra is always "H:mm" written by AggiornaOrario, so s[0] is the
-							// hour (0-23) and s[1] the minutes; e.g. "7:05" gives today at 07:05.
+							// txtOra is always "H:mm", written by AggiornaOrario or TimePickerCallback,
+							// so s[0] is the hour (0-23) and s[1] the minutes; "7:05" gives 07:05.
 							string[] s = txtOra.Text.Split(':');
 							DateTime inizioOra = oggi.AddHours( Convert.ToInt32(s[0]) );
 							inizioOra = inizioOra.AddMinutes( Convert.ToInt32(s[1]) );
@@ -210,9 +210,9 @@ namespace AppContainer {
 	                                a.Password = "SERVICE_PASSWORD";
 
 	                                Giornate wsg = new Giornate();
-	                                string serviceUri = Android.App.Application.Context.Resources.GetString(Resource.String.ServiceUri) + "Giornate.asmx";
+	                                string serviceUri = Android.App.Application.Context.Resources.GetString(Resource.String.URL_WebService) + "Giornate.asmx";
 	                                wsg.Url = serviceUri;
-	                                wsg.Timeout = Convert.ToInt32(Android.App.Application.Context.Resources.GetString(Resource.String.WSTimeout));
+	                                wsg.Timeout = Convert.ToInt32(Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
 	                                wsg.AuthHeaderValue = a;
 	                                wsg.SalvaDati_Giornata(classeJson, Convert.ToInt32(IdUtente));
 	                            }
@@ -237,7 +237,7 @@ namespace AppContainer {
 							// The HUD is dismissed before the toast is shown so the two overlays
 							// do not stack; andHudCallBack dismisses the toast.
 							if( EccezioneTimeOut ){
-								string msgErroreTimeOut = Android.App.Application.Context.Resources.GetString(Resource.String.msgErroreTimeOut);
+								string msgErroreTimeOut = Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut_WebService_Testo);
 								AndHUD.Shared.ShowToast(this, msgErroreTimeOut, MaskType.None, null, true,
 									null, new Action(andHudCallBack));
 							}
@@ -271,8 +271,7 @@ namespace AppContainer {
 			                          oraCorrente.ToString (), minutiCorrenti.ToString().PadLeft (2, '0'));
 			txtOra.Text = orologio;
 			
-			// Seeds the date picker with today; AggiornaOrario also runs after a time change, so
-			// it resets txtData to today's short date and any date chosen earlier is lost.
+			// Seeds the date picker with today.
 			dataInizioAnno = oggi.Year;
 			dataInizioMese = oggi.Month;
 			dataInizioGiorno = oggi.Day;
@@ -285,7 +284,7 @@ namespace AppContainer {
 			AppGlobal.getInstance().WriteInfoLog("Start: Giornata.TimePickerCallback");
 			oraCorrente = e.HourOfDay;
 			minutiCorrenti = e.Minute;									
-			AggiornaOrario ();
+			txtOra.Text = String.Format ("{0}:{1}", oraCorrente.ToString (), minutiCorrenti.ToString().PadLeft (2, '0'));
 			AppGlobal.getInstance().WriteInfoLog("End: Giornata.TimePickerCallback");
 		}
 

@@ -138,15 +138,16 @@ namespace AppContainer
 							DateTime data = new DateTime (DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
 							try
 							{
+								EccezioneTimeOut=false;
 								AppGlobal.getInstance().WriteInfoLog("Chiamata servizio RecuperaDatiGiornata");
 								AppContainer.WSGiornate.AuthHeader wsCred = new AppContainer.WSGiornate.AuthHeader();
 								wsCred.Username = "sviluppo";
 								wsCred.Password = "PASSWORD_PLACEHOLDER";
 								AppContainer.WSGiornate.Giornate servizioG = new AppContainer.WSGiornate.Giornate();
-								string url = Application.Context.Resources.GetString(Resource.String.url) + "Giornate.asmx";
+								string url = Application.Context.Resources.GetString(Resource.String.URL_WebService) + "Giornate.asmx";
 								servizioG.Url = url;
 
-								servizioG.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.Timeout));
+								servizioG.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
 								servizioG.AuthHeaderValue = wsCred;
 								classeJson="";
 								// classeJson is cleared before the call, so a failed call leaves
@@ -158,9 +159,7 @@ namespace AppContainer
 							{
 								AppGlobal.getInstance().WriteErrorLog("Errore: "+ex.Message);
 								GestLog.InviaLog();
-								// Only WebException sets this flag. Once set, it stays true for
-								// this activity, and later successful loads still keep the buttons
-								// hidden.
+								// Only WebException sets this flag; each load resets it first.
 								EccezioneTimeOut=true;
 							}
 						}).ContinueWith (res => {
@@ -259,7 +258,7 @@ namespace AppContainer
 							AndHUD.Shared.Dismiss (this);
 							if (EccezioneTimeOut==true)
 							{
-								string messaggioErrore=Application.Context.Resources.GetString(Resource.String.NessunaConnessione);
+								string messaggioErrore=Application.Context.Resources.GetString(Resource.String.TimeOut_WebService_Testo);
 								AndHUD.Shared.ShowToast(this, messaggioErrore, MaskType.Clear, null, true, null, andHudCallBack);
 							}
 						});
@@ -337,9 +336,9 @@ namespace AppContainer
 				wsCred.Username = "sviluppo";
 				wsCred.Password = "PASSWORD_PLACEHOLDER";
 				AppContainer.WSGiornate.Giornate servizio = new AppContainer.WSGiornate.Giornate();
-				string url = Application.Context.Resources.GetString(Resource.String.url)+"Giornate.asmx";
+				string url = Application.Context.Resources.GetString(Resource.String.URL_WebService)+"Giornate.asmx";
 				servizio.Url = url;
-				servizio.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.Timeout));
+				servizio.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
 				servizio.AuthHeaderValue = wsCred;
 				string IdGiornataPrec="";
 				boG = new BOGiornata ();

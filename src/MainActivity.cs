@@ -55,8 +55,7 @@ namespace AppContainer
 			set;
 		}
 		/// <summary>
-		/// Set only by a WebException in the login call, and never reset. After one failure, later
-		/// attempts in this activity never save the user.
+		/// Set only by a WebException in the login call, and reset at the start of each attempt.
 		/// </summary>
 		private bool EccezioneTimeOut
 		{
@@ -122,13 +121,14 @@ namespace AppContainer
 											AndHUD.Shared.Show(this);
 											try
 											{
+												EccezioneTimeOut = false;
 												AppContainer.WSUtenti.AuthHeader wsCred = new AppContainer.WSUtenti.AuthHeader();
 												wsCred.Username = "sviluppo";
 												wsCred.Password = "PASSWORD_PLACEHOLDER";
 												WSUtenti.Utenti servizio = new WSUtenti.Utenti();
-												string url = Application.Context.Resources.GetString(Resource.String.url) + "Utenti.asmx";
+												string url = Application.Context.Resources.GetString(Resource.String.URL_WebService) + "Utenti.asmx";
 												servizio.Url = url;
-												servizio.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.Timeout));
+												servizio.Timeout = System.Convert.ToInt32(Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
 												servizio.AuthHeaderValue = wsCred;
 												// User and password are sent as one "user|password"
 												// string. An empty answer means they were rejected.
@@ -188,7 +188,7 @@ namespace AppContainer
 											AndHUD.Shared.Dismiss(this);
 											if (EccezioneTimeOut==true)
 											{
-												string messaggioErrore=Application.Context.Resources.GetString(Resource.String.NessunaConnessione);
+												string messaggioErrore=Application.Context.Resources.GetString(Resource.String.TimeOut_WebService_Testo);
 												AndHUD.Shared.ShowToast(this, messaggioErrore, MaskType.Clear, null, true, null, andHudCallBack);
 											}
 										});

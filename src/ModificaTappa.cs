@@ -169,7 +169,7 @@ namespace AppContainer
                               // WebException.
                               if (EccezioneTimeOut || !esitoSalva)
                               {
-                                  string messaggio = Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut);
+                                  string messaggio = Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut_WebService_Testo);
 
                                   AndHUD.Shared.ShowToast(this, messaggio,
                                       MaskType.None, null, true, null, this.andHudCallBack);
@@ -756,11 +756,11 @@ namespace AppContainer
                     var ws = new AppContainer.WSServizi.Servizi();
                     // The base URL resource is joined directly to "Servizi.asmx", so it must end
                     // with a slash.
-                    var urlServizio = Android.App.Application.Context.Resources.GetString(Resource.String.WebService) + "Servizi.asmx";
+                    var urlServizio = Android.App.Application.Context.Resources.GetString(Resource.String.URL_WebService) + "Servizi.asmx";
                     ws.Url = urlServizio;
                     // HttpWebClientProtocol.Timeout is in milliseconds, so the resource is read as
                     // milliseconds.
-                    ws.Timeout = Convert.ToInt32(Android.App.Application.Context.Resources.GetString(Resource.String.Timeout));
+                    ws.Timeout = Convert.ToInt32(Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
                     ws.AuthHeaderValue = ah1;
                     ws.SalvaDati_Tappa(objSerialized, (int)boUtente.IdUtente);
                 }

@@ -127,6 +127,18 @@ namespace AppContainer {
 			// aapt resource value: 0x7f020008
 			public const int Icon = 2130837512;
 			
+			// aapt resource value: 0x7f02000f
+			public const int lampeggia_bianco = 2130837519;
+			
+			// aapt resource value: 0x7f020010
+			public const int lampeggia_giallo = 2130837520;
+			
+			// aapt resource value: 0x7f020011
+			public const int lampeggia_rosso = 2130837521;
+			
+			// aapt resource value: 0x7f020012
+			public const int lampeggia_verde = 2130837522;
+			
 			// aapt resource value: 0x7f020009
 			public const int nuovo = 2130837513;
 			
@@ -157,6 +169,9 @@ namespace AppContainer {
 			
 			// aapt resource value: 0x7f050053
 			public const int DataRow = 2131034195;
+			
+			// aapt resource value: 0x7f050058
+			public const int ExpListView = 2131034200;
 			
 			// aapt resource value: 0x7f05004f
 			public const int Row0 = 2131034191;
@@ -191,6 +206,12 @@ namespace AppContainer {
 			// aapt resource value: 0x7f05002f
 			public const int RowTarga = 2131034159;
 			
+			// aapt resource value: 0x7f050059
+			public const int ServiziGroupHeader = 2131034201;
+			
+			// aapt resource value: 0x7f05005a
+			public const int apriGiornata = 2131034202;
+			
 			// aapt resource value: 0x7f050015
 			public const int btnApriGiornata = 2131034133;
 			
@@ -200,11 +221,23 @@ namespace AppContainer {
 			// aapt resource value: 0x7f05003b
 			public const int btnCambiaOra = 2131034171;
 			
+			// aapt resource value: 0x7f05005b
+			public const int btnCambiaOrario = 2131034203;
+			
+			// aapt resource value: 0x7f05005c
+			public const int btnCambiaOrarioArrivatoA = 2131034204;
+			
 			// aapt resource value: 0x7f050018
 			public const int btnChiudiApp = 2131034136;
 			
 			// aapt resource value: 0x7f050017
 			public const int btnChiudiGiornata = 2131034135;
+			
+			// aapt resource value: 0x7f05005d
+			public const int btnConferma = 2131034205;
+			
+			// aapt resource value: 0x7f05005e
+			public const int btnConfermaGiornata = 2131034206;
 			
 			// aapt resource value: 0x7f050008
 			public const int btnDatePicker = 2131034120;
@@ -230,14 +263,50 @@ namespace AppContainer {
 			// aapt resource value: 0x7f05000b
 			public const int btnTimePicker = 2131034123;
 			
+			// aapt resource value: 0x7f05005f
+			public const int buttonAccedi = 2131034207;
+			
+			// aapt resource value: 0x7f050060
+			public const int checkRimanerConnesso = 2131034208;
+			
+			// aapt resource value: 0x7f050061
+			public const int chiudiApp = 2131034209;
+			
+			// aapt resource value: 0x7f050062
+			public const int chiudiGiornata = 2131034210;
+			
 			// aapt resource value: 0x7f050024
 			public const int chkRicordaAccesso = 2131034148;
+			
+			// aapt resource value: 0x7f050063
+			public const int edtArrivatoA = 2131034211;
+			
+			// aapt resource value: 0x7f050064
+			public const int edtNote = 2131034212;
+			
+			// aapt resource value: 0x7f050065
+			public const int edttxtSigillo = 2131034213;
+			
+			// aapt resource value: 0x7f050066
+			public const int edttxtSigillo_2 = 2131034214;
+			
+			// aapt resource value: 0x7f050067
+			public const int elencaServizi = 2131034215;
+			
+			// aapt resource value: 0x7f050068
+			public const int etxOra = 2131034216;
+			
+			// aapt resource value: 0x7f050069
+			public const int etxTarga = 2131034217;
 			
 			// aapt resource value: 0x7f05001e
 			public const int imageView1 = 2131034142;
 			
 			// aapt resource value: 0x7f05001f
 			public const int imageView2 = 2131034143;
+			
+			// aapt resource value: 0x7f05006a
+			public const int imgTappaCorrente = 2131034218;
 			
 			// aapt resource value: 0x7f050054
 			public const int immagine = 2131034196;
@@ -259,6 +328,9 @@ namespace AppContainer {
 			
 			// aapt resource value: 0x7f050010
 			public const int lblLitri = 2131034128;
+			
+			// aapt resource value: 0x7f05006b
+			public const int lblMainTitle = 2131034219;
 			
 			// aapt resource value: 0x7f05002c
 			public const int lblNote = 2131034156;
@@ -299,6 +371,18 @@ namespace AppContainer {
 			// aapt resource value: 0x7f050004
 			public const int lstElencoServizi = 2131034116;
 			
+			// aapt resource value: 0x7f05006c
+			public const int popupNote = 2131034220;
+			
+			// aapt resource value: 0x7f05006d
+			public const int pulsanteAggiornaNoteServizio = 2131034221;
+			
+			// aapt resource value: 0x7f05006e
+			public const int radioTargaConferma = 2131034222;
+			
+			// aapt resource value: 0x7f05006f
+			public const int radioTargaErrata = 2131034223;
+			
 			// aapt resource value: 0x7f05004d
 			public const int rdbAnomalie = 2131034189;
 			
@@ -311,6 +395,9 @@ namespace AppContainer {
 			// aapt resource value: 0x7f050033
 			public const int rdbNonConfermata = 2131034163;
 			
+			// aapt resource value: 0x7f050070
+			public const int rdoGrpAnomalie = 2131034224;
+			
 			// aapt resource value: 0x7f050011
 			public const int relativeLayout1 = 2131034129;
 			
@@ -320,17 +407,56 @@ namespace AppContainer {
 			// aapt resource value: 0x7f050025
 			public const int relativeLayout3 = 2131034149;
 			
+			// aapt resource value: 0x7f050071
+			public const int rimuoviAccesso = 2131034225;
+			
 			// aapt resource value: 0x7f050027
 			public const int scrollView1 = 2131034151;
 			
 			// aapt resource value: 0x7f05004c
 			public const int scrollView2 = 2131034188;
 			
+			// aapt resource value: 0x7f050072
+			public const int tabRowAnomalia = 2131034226;
+			
+			// aapt resource value: 0x7f050073
+			public const int tabRowContStuffing = 2131034227;
+			
+			// aapt resource value: 0x7f050074
+			public const int tabRowContStuffing2 = 2131034228;
+			
+			// aapt resource value: 0x7f050075
+			public const int tabRowNoteEvento = 2131034229;
+			
+			// aapt resource value: 0x7f050076
+			public const int tabRowSigilliLoad = 2131034230;
+			
+			// aapt resource value: 0x7f050077
+			public const int tabRowSigilliLoad2 = 2131034231;
+			
+			// aapt resource value: 0x7f050078
+			public const int tabRowTarga = 2131034232;
+			
+			// aapt resource value: 0x7f050079
+			public const int tablRowOraArrAlSito = 2131034233;
+			
 			// aapt resource value: 0x7f05002a
 			public const int tableLayout1 = 2131034154;
 			
 			// aapt resource value: 0x7f05004e
 			public const int tableRow1 = 2131034190;
+			
+			// aapt resource value: 0x7f05007a
+			public const int testoApriGiornata = 2131034234;
+			
+			// aapt resource value: 0x7f05007b
+			public const int testoChiudiGiornata = 2131034235;
+			
+			// aapt resource value: 0x7f05007c
+			public const int textPassword = 2131034236;
+			
+			// aapt resource value: 0x7f05007d
+			public const int textUtente = 2131034237;
 			
 			// aapt resource value: 0x7f050022
 			public const int textView1 = 2131034146;
@@ -350,6 +476,15 @@ namespace AppContainer {
 			// aapt resource value: 0x7f050001
 			public const int txtBenvenuto = 2131034113;
 			
+			// aapt resource value: 0x7f05007e
+			public const int txtCaption2 = 2131034238;
+			
+			// aapt resource value: 0x7f05007f
+			public const int txtCheckDigitContainer1 = 2131034239;
+			
+			// aapt resource value: 0x7f050080
+			public const int txtCheckDigitContainer2 = 2131034240;
+			
 			// aapt resource value: 0x7f05003f
 			public const int txtCheckDigitContainer_1 = 2131034175;
 			
@@ -358,6 +493,12 @@ namespace AppContainer {
 			
 			// aapt resource value: 0x7f050014
 			public const int txtChiudiGiornata = 2131034132;
+			
+			// aapt resource value: 0x7f050081
+			public const int txtCodiceCointainer1 = 2131034241;
+			
+			// aapt resource value: 0x7f050082
+			public const int txtCodiceCointainer2 = 2131034242;
 			
 			// aapt resource value: 0x7f05003e
 			public const int txtCodiceContainer_1 = 2131034174;
@@ -368,8 +509,17 @@ namespace AppContainer {
 			// aapt resource value: 0x7f050007
 			public const int txtData = 2131034119;
 			
+			// aapt resource value: 0x7f050083
+			public const int txtDataOraFineCorrente = 2131034243;
+			
+			// aapt resource value: 0x7f050084
+			public const int txtDataOraInizioCorrente = 2131034244;
+			
 			// aapt resource value: 0x7f05000d
 			public const int txtKm = 2131034125;
+			
+			// aapt resource value: 0x7f050085
+			public const int txtKmGiornata = 2131034245;
 			
 			// aapt resource value: 0x7f05002e
 			public const int txtLabelDescrizione = 2131034158;
@@ -410,14 +560,26 @@ namespace AppContainer {
 			// aapt resource value: 0x7f050055
 			public const int txtTappa = 2131034197;
 			
+			// aapt resource value: 0x7f050086
+			public const int txtTappaCorrente = 2131034246;
+			
 			// aapt resource value: 0x7f050057
 			public const int txtTappaFine = 2131034199;
 			
 			// aapt resource value: 0x7f050056
 			public const int txtTappaInizio = 2131034198;
 			
+			// aapt resource value: 0x7f050087
+			public const int txtTarga = 2131034247;
+			
+			// aapt resource value: 0x7f050088
+			public const int txtTipoEvento = 2131034248;
+			
 			// aapt resource value: 0x7f050020
 			public const int txtUtente = 2131034144;
+			
+			// aapt resource value: 0x7f050089
+			public const int txtUtenteVisibile = 2131034249;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -432,11 +594,23 @@ namespace AppContainer {
 			// aapt resource value: 0x7f030000
 			public const int ElencoServiziTappe = 2130903040;
 			
+			// aapt resource value: 0x7f03000c
+			public const int ElencoServiziTappe_ChildRow = 2130903052;
+			
+			// aapt resource value: 0x7f03000d
+			public const int ElencoServiziTappe_GroupRow = 2130903053;
+			
 			// aapt resource value: 0x7f030001
 			public const int Giornata = 2130903041;
 			
 			// aapt resource value: 0x7f030002
 			public const int Home = 2130903042;
+			
+			// aapt resource value: 0x7f03000e
+			public const int Login_Layout = 2130903054;
+			
+			// aapt resource value: 0x7f03000f
+			public const int layModificaTappa = 2130903055;
 			
 			// aapt resource value: 0x7f030003
 			public const int loading = 2130903043;
