@@ -41,12 +41,12 @@ namespace Tests
 				Assert.Contains("txtUtenteVisibile TextView \"Utente: Mario Rossi\"", elenco);
 				Assert.Contains("group 0 (expanded) [background #FFFFD7]\n      ServiziGroupHeader TextView \"" + oggi + " 08:00 / Porto - Magazzino Rossi\"\n"
 					+ "      popupNote TextView \"Chiamare il magazzino pri ...\"", elenco);
-				Assert.Contains("stop 0 0\n      imgTappaCorrente ImageView [image lampeggia_rosso]\n        txtTappaCorrente TextView \"Partenza / " + oggi + " 08:05\"\n    stop", elenco);
+				Assert.Contains("stop 0 0\n      imgTappaCorrente ImageView [image lampeggia_rosso]\n      txtTappaCorrente TextView \"Partenza / " + oggi + " 08:05\"\n    stop", elenco);
 				Assert.Contains("stop 0 1\n      imgTappaCorrente ImageView [image lampeggia_giallo]", elenco);
-				Assert.Contains("stop 0 2\n      imgTappaCorrente ImageView [image lampeggia_rosso]\n        txtTappaCorrente TextView \"Carico\"\n"
-					+ "        txtDataOraInizioCorrente TextView \"Inizio: " + oggi + " 10:30\"\n        txtDataOraFineCorrente TextView \"Fine: \"", elenco);
+				Assert.Contains("stop 0 2\n      imgTappaCorrente ImageView [image lampeggia_rosso]\n      txtTappaCorrente TextView \"Carico\"\n"
+					+ "      txtDataOraInizioCorrente TextView \"Inizio: " + oggi + " 10:30\"\n      txtDataOraFineCorrente TextView \"Fine: \"", elenco);
 				Assert.Contains("stop 0 3\n      imgTappaCorrente ImageView [image lampeggia_bianco]", elenco);
-				Assert.Contains("stop 0 4\n      imgTappaCorrente ImageView [image lampeggia_verde]\n        txtTappaCorrente TextView \"Fine tratta / \"\n", elenco);
+				Assert.Contains("stop 0 4\n      imgTappaCorrente ImageView [image lampeggia_verde]\n      txtTappaCorrente TextView \"Fine tratta / \"\n", elenco);
 				Assert.Contains("group 1 (expanded) [background #D7FFD7]", elenco);
 				Assert.Contains("popupNote TextView \"Vuoto\"", elenco);
 				Assert.Contains("stop 0 3 cannot be opened", banco.Fai("open 0 3"));

@@ -27,7 +27,7 @@ namespace Android.Emulatore
 {
 	public class Telefono
 	{
-		public const string Fornitore = "gps";
+		public const string Fornitore = "network";
 
 		public static Telefono Corrente { get; private set; }
 
