@@ -14,26 +14,29 @@ namespace AndroidHUD
 		public static AndHUD Shared { get; } = new AndHUD();
 
 		Action annulla;
+		bool toast;
 
 		public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black)
 		{
-			Mostra(("AndHUD: progress " + status).Trim(), null);
+			Mostra(("AndHUD: progress " + status).Trim(), null, false);
 		}
 
 		public void ShowToast(Context context, string status, MaskType maskType = MaskType.Black, TimeSpan? timeout = null,
 			bool centered = true, Action clickCallback = null, Action cancelCallback = null)
 		{
-			Mostra("AndHUD toast: " + status, cancelCallback);
+			Mostra("AndHUD toast: " + status, cancelCallback, true);
 		}
 
 		public void Dismiss(Context context = null)
 		{
 			annulla = null;
+			toast = false;
 			Telefono.Corrente.Sovrapposizione = null;
 		}
 
-		void Mostra(string testo, Action cancelCallback)
+		void Mostra(string testo, Action cancelCallback, bool comeToast)
 		{
+			toast = comeToast;
 			Telefono telefono = Telefono.Corrente;
 			annulla = cancelCallback;
 			telefono.Sovrapposizione = testo;
@@ -44,7 +47,7 @@ namespace AndroidHUD
 		/// <summary>Back on a toast: the toast goes and its cancel callback runs.</summary>
 		bool Annulla()
 		{
-			if (Telefono.Corrente.Sovrapposizione == null || !Telefono.Corrente.Sovrapposizione.StartsWith("AndHUD toast"))
+			if (!toast)
 				return false;
 			Action callback = annulla;
 			Dismiss();

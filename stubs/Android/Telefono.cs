@@ -76,7 +76,7 @@ namespace Android.Emulatore
 					: (Application)Activator.CreateInstance(tipo, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
 				Application.Context = applicazione;
 				applicazione.OnCreate();
-				Type principale = app.GetTypes().First(t => Attributo(t) != null && Attributo(t).MainLauncher);
+				Type principale = app.GetTypes().First(t => Attributo(t)?.MainLauncher == true);
 				telefono.AvviaAttivita(new Intent(applicazione, principale));
 			});
 			return telefono;
@@ -413,20 +413,21 @@ namespace Android.Emulatore
 	class Preferenze : ISharedPreferences
 	{
 		readonly string file;
+		readonly Dictionary<string, string> mappa = new Dictionary<string, string>();
 
-		public Preferenze(string file) { this.file = file; }
-
-		Dictionary<string, string> Leggi()
+		/// <summary>Read once, at the phone's start; kept in memory, written back at each Commit.</summary>
+		public Preferenze(string file)
 		{
-			if (!File.Exists(file))
-				return new Dictionary<string, string>();
-			return XElement.Load(file).Elements("string").ToDictionary(e => (string)e.Attribute("name"), e => e.Value);
+			this.file = file;
+			if (File.Exists(file))
+				mappa = XElement.Load(file).Elements("string").ToDictionary(e => (string)e.Attribute("name"), e => e.Value);
 		}
 
 		public string GetString(string key, string defValue)
 		{
 			string valore;
-			return Leggi().TryGetValue(key, out valore) ? valore : defValue;
+			lock (this)
+				return mappa.TryGetValue(key, out valore) ? valore : defValue;
 		}
 
 		public ISharedPreferencesEditor Edit() { return new Modifica(this); }
@@ -455,9 +456,8 @@ namespace Android.Emulatore
 			{
 				lock (preferenze)
 				{
-					Dictionary<string, string> mappa = preferenze.Leggi();
-					modifiche.ForEach(m => m(mappa));
-					new XElement("map", mappa.Select(v => new XElement("string", new XAttribute("name", v.Key), v.Value))).Save(preferenze.file);
+					modifiche.ForEach(m => m(preferenze.mappa));
+					new XElement("map", preferenze.mappa.Select(v => new XElement("string", new XAttribute("name", v.Key), v.Value))).Save(preferenze.file);
 				}
 				return true;
 			}

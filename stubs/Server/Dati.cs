@@ -21,8 +21,15 @@ namespace Server
 				if (Regex.IsMatch((string)valore, @"^\d{1,2}:\d{2}$"))
 					valore.Value = DateTime.Today.Add(TimeSpan.Parse((string)valore));
 			}
-			foreach (JObject tappa in Servizi.SelectMany(s => Elenco(s, "Tappe")))
-				Stato(tappa);
+			// Lists are never null: a missing one is an empty one.
+			foreach (string nome in new[] { "Utenti", "Giornate", "Servizi" })
+				Lista(radice, nome);
+			foreach (JObject servizio in Servizi)
+			{
+				Lista(servizio, "Anomalie");
+				foreach (JObject tappa in Lista(servizio, "Tappe"))
+					Stato(tappa);
+			}
 		}
 
 		public static Dati Carica(string file) { return new Dati(JObject.Parse(File.ReadAllText(file))); }
@@ -36,11 +43,13 @@ namespace Server
 		public IEnumerable<JObject> Giornate { get { return Elenco(Radice, "Giornate"); } }
 		public IEnumerable<JObject> Servizi { get { return Elenco(Radice, "Servizi"); } }
 
-		static IEnumerable<JObject> Elenco(JObject oggetto, string nome)
+		static IEnumerable<JObject> Elenco(JObject oggetto, string nome) { return ((JArray)oggetto[nome]).Cast<JObject>(); }
+
+		static IEnumerable<JObject> Lista(JObject oggetto, string nome)
 		{
 			if (!(oggetto[nome] is JArray))
 				oggetto[nome] = new JArray();
-			return ((JArray)oggetto[nome]).Cast<JObject>();
+			return Elenco(oggetto, nome);
 		}
 
 		static DateTime? Data(JObject oggetto, string nome)
@@ -115,11 +124,8 @@ namespace Server
 		/// <summary>The driver's jobs on that date, by time, each with its stops and anomaly types.</summary>
 		public string RecuperaServiziTappe(int autistaCodice, DateTime data)
 		{
-			List<JObject> servizi = Servizi.Where(s => (int)s["AutistaCodice"] == autistaCodice && Data(s, "Servizio_DataOra")?.Date == data.Date)
-				.OrderBy(s => Data(s, "Servizio_DataOra")).ToList();
-			foreach (JObject servizio in servizi)
-				Elenco(servizio, "Anomalie");
-			return new JArray(servizi).ToString(Formatting.None);
+			return new JArray(Servizi.Where(s => (int)s["AutistaCodice"] == autistaCodice && Data(s, "Servizio_DataOra")?.Date == data.Date)
+				.OrderBy(s => Data(s, "Servizio_DataOra"))).ToString(Formatting.None);
 		}
 
 		/// <summary>
