@@ -114,7 +114,7 @@ namespace AppContainer
             catch (Exception)
             {
                 // The header still gets built when the memory query fails.
-                memTesto += "n\a";
+                memTesto += "n/a";
                 // non sono riuscito a leggere la memoria disponibile
             }
             return memTesto;

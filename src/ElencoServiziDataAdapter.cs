@@ -153,6 +153,8 @@ namespace AppContainer
 
             // Yellow if any stop is in state 2 or 3; otherwise pink if all are in state 1, then
             // green if all are in state 4. With no counted stops both tests hold and green wins.
+            // Any other mix has no colour, not that of the job a reused row showed before.
+            view.SetBackgroundColor(Color.Transparent);
             if (intTappeCompletate + intTappeDaChiudere > 0)
             {
                 // una tappa almeno completata: sfondo giallo
@@ -199,14 +201,21 @@ namespace AppContainer
             // fine gestione note servizio
             // /////////////////////////////////////////////////////////////////////////////////////
 
-            view.FindViewById<Button>(Resource.Id.pulsanteAggiornaNoteServizio).Click += delegate(object _sender, EventArgs _e)
-            {               
-                Intent i = new Intent(Contesto, typeof(ModificaNoteServizio));
-                i.PutExtra("Servizio", JsonConvert.SerializeObject(boServizioCorrente));
-                i.PutExtra("GroupPosition", groupPosition.ToString());
-                i.SetFlags(ActivityFlags.ClearTop);
-                Contesto.StartActivity(i);
-            };
+            // A reused row keeps its handler, which reads the job of the row's current position.
+            Button pulsanteNote = view.FindViewById<Button>(Resource.Id.pulsanteAggiornaNoteServizio);
+            pulsanteNote.Tag = groupPosition;
+            if (convertView == null)
+            {
+                pulsanteNote.Click += delegate(object _sender, EventArgs _e)
+                {               
+                    int posizione = (int)((View)_sender).Tag;
+                    Intent i = new Intent(Contesto, typeof(ModificaNoteServizio));
+                    i.PutExtra("Servizio", JsonConvert.SerializeObject(ListaServiziTappe[posizione]));
+                    i.PutExtra("GroupPosition", posizione.ToString());
+                    i.SetFlags(ActivityFlags.ClearTop);
+                    Contesto.StartActivity(i);
+                };
+            }
 
             AppGlobal.getInstance().WriteInfoLog("End: GetGroupView");
 

@@ -43,6 +43,8 @@ public class GestioneLog
 			Java.IO.BufferedReader reader = new Java.IO.BufferedReader(new Java.IO.InputStreamReader(logcatProcess.InputStream));
 			string line;
 			while ((line = reader.ReadLine()) != null) builder.Append(line + System.Environment.NewLine);
+			reader.Close();
+			logcatProcess.Destroy();
 			stackTrace = builder.ToString();
 			// The builder is emptied here so it can be reused to collect the app log lines below.
 			builder.Clear();

@@ -168,10 +168,8 @@ namespace AppContainer {
 							
 							DateTime oggi = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
 							if( prec != "" ){
-								// txtData holds "dd/MM/yyyy" only after DataCallback runs; until
-								// then it holds DateTime.ToShortDateString(), whose order depends
-								// on the device culture, so data[2]/data[1]/data[0] are read as
-								// year/month/day only for a day-first format.
+								// txtData always holds "dd/MM/yyyy" (AggiornaOrario, DataCallback), so
+								// data[2]/data[1]/data[0] are year/month/day.
 								string[] data = txtData.Text.Split('/');
 								oggi = new DateTime(Convert.ToInt32(data[2]), Convert.ToInt32(data[1]), Convert.ToInt32(data[0]));
 							}
@@ -216,7 +214,7 @@ namespace AppContainer {
 	                                wsg.AuthHeaderValue = a;
 	                                wsg.SalvaDati_Giornata(classeJson, Convert.ToInt32(IdUtente));
 	                            }
-	                            catch (WebException ex)
+	                            catch (Exception ex)
 	                            {
 	                                AppGlobal.getInstance().WriteErrorLog("Errore: " + ex.Message);
 	                                GestLog.InviaLog();
@@ -262,7 +260,8 @@ namespace AppContainer {
 		{
 			AppGlobal.getInstance().WriteInfoLog("Start: Giornata.AggiornaOrario");
 			DateTime oggi = DateTime.Now;
-			string orologio = String.Format ("{0}", oggi.ToShortDateString ());
+			// Written as dd/MM/yyyy whatever the device culture, as DataCallback writes it.
+			string orologio = oggi.ToString ("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 			txtData.Text = orologio;
 
 			// Minutes are padded and hours are not, e.g. 9 and 5 give "9:05"; the split on ':'

@@ -106,7 +106,7 @@ namespace AppContainer
 					else
 					{
 						// Every day button and label starts hidden, and stays hidden until the
-						// server answers without a WebException.
+						// server answers without an exception.
 						SetContentView (Resource.Layout.Home);
 
 						chiudiApp = FindViewById<Button>(Resource.Id.chiudiApp);
@@ -155,11 +155,11 @@ namespace AppContainer
 								boG = new BOGiornata ();
 								classeJson = servizioG.RecuperaDatiGiornata(boUtente.AutistaCodice, data);
 							}
-							catch (WebException ex) 
+							catch (Exception ex) 
 							{
 								AppGlobal.getInstance().WriteErrorLog("Errore: "+ex.Message);
 								GestLog.InviaLog();
-								// Only WebException sets this flag; each load resets it first.
+								// Any failed call sets this flag; each load resets it first.
 								EccezioneTimeOut=true;
 							}
 						}).ContinueWith (res => {
@@ -317,7 +317,7 @@ namespace AppContainer
 		}
 		/// <summary>
 		/// Before opening today, checks with the server for an earlier day left open. This call is
-		/// made on the UI thread.
+		/// made on the UI thread; a failed call shows the no-connection toast and opens nothing.
 		/// </summary>
 		void apriGiornata_Click(object _sender, EventArgs _e)
 		{
@@ -342,7 +342,15 @@ namespace AppContainer
 				servizio.AuthHeaderValue = wsCred;
 				string IdGiornataPrec="";
 				boG = new BOGiornata ();
-				IdGiornataPrec = servizio.GiornataApertaPrecedente(boUtente.AutistaCodice, data);
+				try
+				{
+					IdGiornataPrec = servizio.GiornataApertaPrecedente(boUtente.AutistaCodice, data);
+				}
+				catch (Exception ex)
+				{
+					MostraErrore(ex);
+					return;
+				}
 				// A non-empty ID means an earlier day is still open. The driver may close it first
 				// ("Si") or open today anyway ("No").
 				if (string.IsNullOrEmpty(IdGiornataPrec)==false)
@@ -366,11 +374,18 @@ namespace AppContainer
 						dlgAlert.Dispose();
 						AppGlobal.getInstance().WriteInfoLog("Chiamata servizio GiornataDettaglio");
 						classeJson="";
-						// The ID must parse as an int, or Convert throws here, inside the dialog
-						// callback.
-						classeJson=servizio.GiornataDettaglio(System.Convert.ToInt32(IdGiornataPrec));
-						// If the detail comes back empty, nothing is started and the dialog just
-						// closes.
+						// An ID that does not parse as an int, or a failed call, shows the
+						// no-connection toast.
+						try
+						{
+							classeJson=servizio.GiornataDettaglio(System.Convert.ToInt32(IdGiornataPrec));
+						}
+						catch (Exception ex)
+						{
+							MostraErrore(ex);
+						}
+						// If the detail comes back empty or failed, nothing is started and the
+						// dialog just closes.
 						if (classeJson!="")
 						{
 							var intent = new Intent(this, typeof(Giornata));
@@ -428,13 +443,25 @@ namespace AppContainer
 
 		#endregion
 		/// <summary>
-		/// Runs when the no-connection toast closes, and starts a new Home to retry the load.
+		/// Runs when the no-connection toast closes, and starts a new Home in place of this one to
+		/// retry the load.
 		/// </summary>
 		private void andHudCallBack()
 		{
 			AndHUD.Shared.Dismiss(this);
 			var intent = new Intent(this, typeof(Home));
 			StartActivity(intent);
+			Finish();
+		}
+		/// <summary>
+		/// Logs and reports a failed call made on a tap, and shows the no-connection toast.
+		/// </summary>
+		private void MostraErrore(Exception ex)
+		{
+			AppGlobal.getInstance().WriteErrorLog("Errore: "+ex.Message);
+			GestLog.InviaLog();
+			string messaggioErrore=Application.Context.Resources.GetString(Resource.String.TimeOut_WebService_Testo);
+			AndHUD.Shared.ShowToast(this, messaggioErrore, MaskType.Clear, null, true, null, andHudCallBack);
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace AppContainer
 			set;
 		}
 		/// <summary>
-		/// Set only by a WebException in the login call, and reset at the start of each attempt.
+		/// Set by any failure of the login call, and reset at the start of each attempt.
 		/// </summary>
 		private bool EccezioneTimeOut
 		{
@@ -134,7 +134,7 @@ namespace AppContainer
 												// string. An empty answer means they were rejected.
 												UtenteJson = servizio.VerificaCredenziali(utente.Text + "|" + password.Text);
 											}
-											catch (WebException ex) 
+											catch (Exception ex) 
 											{
 												AppGlobal.getInstance().WriteErrorLog("Errore: "+ex.Message);
 												GestLog.InviaLog();

@@ -43,6 +43,10 @@ namespace AppContainer
         private string ChildPosition = "";
         private GestioneLog m_GestLog = new GestioneLog();
         private BOTappa boTappa = new BOTappa();
+        /// <summary>
+        /// The stop as the screen opened with it, after GestisciRigheTabellaView, as JSON.
+        /// </summary>
+        private string boTappaIniziale = "";
         private List<BOAnomalia> Anomalie = new List<BOAnomalia>();
         private bool EccezioneTimeOut = false;
 
@@ -125,6 +129,7 @@ namespace AppContainer
                 // the two time fields and sets Evento_DataOraInizio. That in turn decides which
                 // rows are removed below.
                 GestisciRigheTabellaView();
+                boTappaIniziale = JsonConvert.SerializeObject(boTappa);
                 btnSalva.Click += (e, o) =>
                 {
                     string errore = Valida();
@@ -173,13 +178,13 @@ namespace AppContainer
 
                                   AndHUD.Shared.ShowToast(this, messaggio,
                                       MaskType.None, null, true, null, this.andHudCallBack);
-                                  // On failure the stop is reloaded from the original extra,
+                                  // On failure the stop is reloaded as the screen opened with it,
                                   // because SalvaTappa has already written times, plate and
                                   // container values into boTappa. A retry then starts from the
                                   // state the screen opened with; without this, a stop saved as
                                   // "not started" would be treated as already started on the
                                   // second try.
-                                  var xmlDeserializable = Intent.GetStringExtra("boTappa") ?? "";
+                                  var xmlDeserializable = boTappaIniziale;
                                   if (xmlDeserializable != "")
                                   {
                                       boTappa = JsonConvert.DeserializeObject<BOTappa>(xmlDeserializable);
@@ -639,9 +644,10 @@ namespace AppContainer
                         newDate = newDate.AddHours(System.Convert.ToInt32(splitString[0]));
                         newDate = newDate.AddMinutes(System.Convert.ToInt32(splitString[1]));
 
-                        // For type 12 the single time field is the end of the stop. For every
-                        // other type it is the start.
-                        if (boTappa.IdTipoTappa != 12) //FINE TRATTA
+                        // For type 12 the single time field is the end of the stop, and so it is
+                        // where the stop already has its start (the field is labelled "Fine: ").
+                        // Otherwise it is the start.
+                        if (boTappa.IdTipoTappa != 12 && boTappa.Evento_DataOraInizio == null) //FINE TRATTA
                         {
                             boTappa.Evento_DataOraInizio = newDate;
                         }
@@ -715,8 +721,11 @@ namespace AppContainer
                     var edtNote = FindViewById<EditText>(Resource.Id.edtNote);
 
                     // Unlike seals and containers, notes are always overwritten, even with an
-                    // empty text.
-                    boTappa.Evento_Note = edtNote.Text;
+                    // empty text, when their row is shown.
+                    if (edtNote != null)
+                    {
+                        boTappa.Evento_Note = edtNote.Text;
+                    }
 
                     // The anomaly is saved only for stops other than 10 and 12, mirroring the
                     // check in Valida.

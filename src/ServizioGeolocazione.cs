@@ -46,6 +46,11 @@ namespace AppContainer
 		public override void OnDestroy()
 		{
 			base.OnDestroy();
+			// The location manager stops delivering updates to the destroyed service.
+			if (locMgr != null)
+			{
+				locMgr.RemoveUpdates(this);
+			}
 			AppGlobal.getInstance().WriteInfoLog("Stop: ServizioGeolocazione");
 		}
 

@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -44,7 +45,18 @@ namespace Tests
 				Assert.Contains("textUtente EditText \"\"", banco.Fai("back"));
 				Assert.Contains("textUtente EditText \"mrossi\"", banco.Fai("back"));
 				banco.AvviaServer();
-				Assert.Contains("== Home ==", banco.Fai("tap buttonAccedi"));
+				// A server fault, not a lost connection: the server's data is broken.
+				JToken utenti;
+				lock (banco.Dati)
+				{
+					utenti = banco.Dati.Radice["Utenti"];
+					banco.Dati.Radice["Utenti"] = null;
+				}
+				Assert.Contains("[AndHUD toast: La connessione internet ha restituito un errore.", banco.Fai("tap buttonAccedi"));
+				Assert.Null(banco.Preferenza("UtenteCorrente"));
+				lock (banco.Dati)
+					banco.Dati.Radice["Utenti"] = utenti;
+				Assert.Contains("== Home ==", banco.Fai("back", "back", "tap buttonAccedi"));
 			}
 		}
 

@@ -119,9 +119,38 @@ namespace Tests
 
 				banco.AvviaServer();
 				Assert.Contains("apriGiornata Button \"Apri giornata\"", banco.Fai("back"));
-				string ritorno = banco.Fai("back");
-				Assert.Contains("apriGiornata Button \"Apri giornata\"", ritorno);
-				Assert.DoesNotContain("AndHUD toast", ritorno);
+				Assert.Single(banco.Telefono.Pila.OfType<AppContainer.Home>());
+			}
+		}
+
+		[Fact]
+		public void UnaChiamataFallitaNellAperturaAvvisaSenzaChiudereLApp()
+		{
+			const string avviso = "AndHUD toast: La connessione internet ha restituito un errore.";
+			using (Banco banco = new Banco())
+			{
+				banco.Entra("mrossi", "rossi");
+				banco.FermaServer();
+				string giu = banco.Fai("tap apriGiornata");
+				Assert.Contains(avviso, giu);
+				Assert.Contains("== Home ==", giu);
+
+				banco.AvviaServer();
+				banco.Fai("tap apriGiornata");
+				banco.FermaServer();
+				giu = banco.Fai("answer Si");
+				Assert.Contains(avviso, giu);
+				Assert.Contains("== Home ==", giu);
+
+				banco.AvviaServer();
+				banco.Fai("back", "tap apriGiornata", "answer No", "type txtKmGiornata 120400");
+				// A server fault, not a lost connection: the server's data is broken.
+				lock (banco.Dati)
+					banco.Dati.Radice["Giornate"] = null;
+				string guasto = banco.Fai("tap btnConfermaGiornata");
+				Assert.Contains(avviso, guasto);
+				Assert.Contains("== Giornata ==", guasto);
+				Assert.Contains(avviso, banco.Fai("back", "back"));
 			}
 		}
 	}

@@ -101,6 +101,7 @@ namespace Tests
 			{
 				dati["Servizi"][0]["Tappe"][1]["Evento_DataOraInizio"] = "09:10";
 				dati["Servizi"][0]["Tappe"][1]["IdEvento"] = 1;
+				dati["Servizi"][0]["Tappe"][4]["IdEvento"] = 2;
 			}))
 			{
 				banco.Fai("open 0 1", "tap btnCambiaOrario");
@@ -110,6 +111,10 @@ namespace Tests
 				Assert.Contains("== Elenco Servizi ==", banco.Fai("check Servizio annullato", "tap btnConferma"));
 				Assert.Equal(60, (int)banco.Tappa(2)["IdTipoAnomalia"]);
 				Assert.Equal(4, (int)banco.Tappa(2)["InLavorazione"]);
+
+				// The end of a stop of type 12 whose event exists: it has no notes row.
+				Assert.Contains("Fine tratta / " + oggi + " 13:15", banco.Fai("open 0 4", "tap btnCambiaOrario", "time 13:15", "tap btnConferma"));
+				Assert.Equal(Alle(13, 15), (DateTime)banco.Tappa(5)["Evento_DataOraFine"]);
 			}
 		}
 
@@ -154,19 +159,38 @@ namespace Tests
 				Assert.Contains("stop 0 0 cannot be opened", banco.Fai("open 0 0"));
 				Assert.Contains("stop 0 4 cannot be opened", banco.Fai("open 0 4"));
 
+				DateTime aperta = DateTime.Now;
 				string passo = banco.Fai("open 0 1");
 				Assert.Contains("txtCaption2 TextView \"Fine: \"", passo);
 				Assert.DoesNotContain("edtArrivatoA", passo);
+				string fine = Fine(banco);
 				elenco = banco.Fai("type txtCodiceCointainer1 TGHU7654321", "type txtCheckDigitContainer1 5", "type edtNote Fatto", "tap btnConferma");
 				Assert.Contains("stop 0 1\n      imgTappaCorrente ImageView [image lampeggia_bianco]", elenco);
 				JObject tappa = banco.Tappa(8);
 				Assert.Equal(4, (int)tappa["InLavorazione"]);
-				Assert.True((DateTime)tappa["Evento_DataOraFine"] > DateTime.Now);
+				// Start when the stop was opened, end as the field shows it.
+				Assert.InRange((DateTime)tappa["Evento_DataOraInizio"], aperta, DateTime.Now);
+				Assert.Equal(DateTime.Today.Add(TimeSpan.Parse(fine)), (DateTime)tappa["Evento_DataOraFine"]);
 				Assert.Equal("TGHU7654321", (string)tappa["CodiceContainer_1"]);
 				Assert.Equal("Fatto", (string)tappa["Evento_Note"]);
 
 				Assert.Contains("txtCaption2 TextView \"Inizio: \"", banco.Fai("open 0 2"));
+
+				// A one-step save that failed is retried with the same start and end.
+				banco.Fai("back", "expand 0", "open 0 3");
+				fine = Fine(banco);
+				banco.FermaServer();
+				Assert.Contains("[AndHUD toast: La connessione internet ha restituito un errore.", banco.Fai("tap btnConferma"));
+				banco.AvviaServer();
+				Assert.Contains("== Elenco Servizi ==", banco.Fai("back", "tap btnConferma"));
+				Assert.Equal(4, (int)banco.Tappa(10)["InLavorazione"]);
+				Assert.Equal(DateTime.Today.Add(TimeSpan.Parse(fine)), (DateTime)banco.Tappa(10)["Evento_DataOraFine"]);
 			}
+		}
+
+		static string Fine(Banco banco)
+		{
+			return banco.Telefono.Attivita.FindViewById<Android.Widget.TextView>(AppContainer.Resource.Id.etxOra).Text;
 		}
 
 		[Fact]

@@ -92,6 +92,9 @@ namespace Android.App
 		}
 
 		public void RunOnUiThread(Action action) { Telefono.Corrente.SulCicloPrincipale(action); }
+
+		/// <summary>The activity leaves the stack.</summary>
+		public void Finish() { Telefono.Corrente.Finisci(this); }
 	}
 
 	public abstract class Service : Context

@@ -11,6 +11,13 @@ namespace Java.Lang
 	public class Object : IDisposable
 	{
 		public void Dispose() { }
+
+		/// <summary>A number boxed as Java boxes it (java.lang.Integer), and back.</summary>
+		public static implicit operator Object(int value) { return new Intero { Valore = value }; }
+
+		public static explicit operator int(Object value) { return ((Intero)value).Valore; }
+
+		class Intero : Object { internal int Valore; }
 	}
 
 	public class Process : Object
@@ -18,6 +25,8 @@ namespace Java.Lang
 		internal Process(string uscita) { InputStream = new MemoryStream(Encoding.UTF8.GetBytes(uscita)); }
 
 		public Stream InputStream { get; }
+
+		public void Destroy() { InputStream.Dispose(); }
 	}
 
 	public class Runtime : Object
@@ -51,6 +60,8 @@ namespace Java.IO
 		public BufferedReader(Reader @in) { Testo = @in.Testo; }
 
 		public string ReadLine() { return Testo.ReadLine(); }
+
+		public void Close() { Testo.Dispose(); }
 	}
 }
 

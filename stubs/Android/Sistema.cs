@@ -60,6 +60,8 @@ namespace Android.Locations
 		{
 			Telefono.Corrente.Ascolta(listener);
 		}
+
+		public void RemoveUpdates(ILocationListener listener) { Telefono.Corrente.NonAscoltare(listener); }
 	}
 }
 

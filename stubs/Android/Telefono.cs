@@ -273,6 +273,13 @@ namespace Android.Emulatore
 			Registra("LocationManager", "requestLocationUpdates " + Fornitore);
 		}
 
+		internal void NonAscoltare(ILocationListener ascoltatore)
+		{
+			lock (ascoltatori)
+				ascoltatori.Remove(ascoltatore);
+			Registra("LocationManager", "removeUpdates");
+		}
+
 		ILocationListener[] Ascoltatori()
 		{
 			lock (ascoltatori)
@@ -306,6 +313,12 @@ namespace Android.Emulatore
 				nuova.Crea();
 				nuova.Riprendi();
 			}, Schianto);
+		}
+
+		internal void Finisci(Activity attivita)
+		{
+			if (Pila.Contains(attivita))
+				Termina(Pila.IndexOf(attivita));
 		}
 
 		void Termina(int posizione)

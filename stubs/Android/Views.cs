@@ -15,11 +15,13 @@ namespace Android.Graphics
 {
 	public struct Color
 	{
-		public byte R, G, B;
+		public byte A, R, G, B;
+
+		public static Color Transparent { get { return new Color(); } }
 
 		public static Color Rgb(int red, int green, int blue)
 		{
-			return new Color { R = (byte)red, G = (byte)green, B = (byte)blue };
+			return new Color { A = 255, R = (byte)red, G = (byte)green, B = (byte)blue };
 		}
 
 		public override string ToString() { return string.Format("#{0:X2}{1:X2}{2:X2}", R, G, B); }
@@ -49,12 +51,14 @@ namespace Android.Views
 		public ViewGroup Parent { get; internal set; }
 		public IBinder WindowToken { get { return null; } }
 
-		/// <summary>The colour given by SetBackgroundColor, if any.</summary>
+		/// <summary>The colour given by SetBackgroundColor, if any; a transparent one is none.</summary>
 		public Color? Sfondo { get; private set; }
+
+		public Java.Lang.Object Tag { get; set; }
 
 		public event EventHandler Click;
 
-		public void SetBackgroundColor(Color color) { Sfondo = color; }
+		public void SetBackgroundColor(Color color) { Sfondo = color.A == 0 ? (Color?)null : color; }
 
 		/// <summary>A touch: it reaches the handlers of an enabled view only.</summary>
 		public virtual bool PerformClick()
