@@ -64,12 +64,12 @@ namespace AppContainer
             {
                 GroupPosition = Intent.GetStringExtra("GroupPosition") ?? "";
                 ChildPosition = Intent.GetStringExtra("ChildPosition") ?? "";
-                var xmlDeserializable = Intent.GetStringExtra("boTappa") ?? "";
-                if (xmlDeserializable != "")
+                var tappaDeserializable = Intent.GetStringExtra("boTappa") ?? "";
+                if (tappaDeserializable != "")
                 {
                     // The extra holds the stop as JSON. When it is missing, the default BOTappa
                     // stays in use.
-                    boTappa = JsonConvert.DeserializeObject<BOTappa>(xmlDeserializable);
+                    boTappa = JsonConvert.DeserializeObject<BOTappa>(tappaDeserializable);
                 }
 
                 var anomalieDeserializable = Intent.GetStringExtra("anomalie") ?? "";
@@ -78,15 +78,15 @@ namespace AppContainer
                 Anomalie = JsonConvert.DeserializeObject<List<BOAnomalia>>(anomalieDeserializable);
 
                 SetContentView(Resource.Layout.layModificaTappa);
-                TextView etxPin = FindViewById<TextView>(Resource.Id.etxTarga);
+                TextView etxTarga = FindViewById<TextView>(Resource.Id.etxTarga);
                 TextView edtNote = FindViewById<TextView>(Resource.Id.edtNote);
-                TextView edtTargaModif = FindViewById<TextView>(Resource.Id.txtCodiceCointainer2);
+                TextView edtNumCont2 = FindViewById<TextView>(Resource.Id.txtCodiceCointainer2);
                 InputMethodManager ipm = (InputMethodManager)GetSystemService(Context.InputMethodService);
                 // The keyboard is hidden for every text field, and the window starts with no soft
                 // input shown.
                 ipm.HideSoftInputFromWindow(edtNote.WindowToken, 0);
-                ipm.HideSoftInputFromWindow(edtTargaModif.WindowToken, 0);
-                ipm.HideSoftInputFromWindow(etxPin.WindowToken, 0);
+                ipm.HideSoftInputFromWindow(edtNumCont2.WindowToken, 0);
+                ipm.HideSoftInputFromWindow(etxTarga.WindowToken, 0);
                 Window.SetSoftInputMode(SoftInput.StateHidden);
                 
                 // Existing notes are shown so an update does not lose them.
@@ -130,7 +130,7 @@ namespace AppContainer
                 // rows are removed below.
                 GestisciRigheTabellaView();
                 boTappaIniziale = JsonConvert.SerializeObject(boTappa);
-                btnSalva.Click += (e, o) =>
+                btnSalva.Click += (sender, e) =>
                 {
                     string errore = Valida();
 
@@ -184,10 +184,9 @@ namespace AppContainer
                                   // state the screen opened with; without this, a stop saved as
                                   // "not started" would be treated as already started on the
                                   // second try.
-                                  var xmlDeserializable = boTappaIniziale;
-                                  if (xmlDeserializable != "")
+                                  if (boTappaIniziale != "")
                                   {
-                                      boTappa = JsonConvert.DeserializeObject<BOTappa>(xmlDeserializable);
+                                      boTappa = JsonConvert.DeserializeObject<BOTappa>(boTappaIniziale);
                                   }
 
                               }
@@ -234,12 +233,12 @@ namespace AppContainer
                         boTappa.GestisciArrivatoA = false;
                         // The fields are zero-padded. For example, a start at 9:05 shows "09:05"
                         // and the end shows "09:06".
-                        int Hours = (int)boTappa.Evento_DataOraInizio.Value.Hour;
-                        int Minutes = (int)boTappa.Evento_DataOraInizio.Value.Minute;
+                        int Hours = boTappa.Evento_DataOraInizio.Value.Hour;
+                        int Minutes = boTappa.Evento_DataOraInizio.Value.Minute;
                         txtArrivatoA.Text = string.Format("{0}:{1}", Hours.ToString().PadLeft(2, '0'), Minutes.ToString().PadLeft(2, '0'));
 
-                        Hours = (int)boTappa.Evento_DataOraFine.Value.Hour;
-                        Minutes = (int)boTappa.Evento_DataOraFine.Value.Minute;
+                        Hours = boTappa.Evento_DataOraFine.Value.Hour;
+                        Minutes = boTappa.Evento_DataOraFine.Value.Minute;
                         txtOra.Text = string.Format("{0}:{1}", Hours.ToString().PadLeft(2, '0'), Minutes.ToString().PadLeft(2, '0'));
                     }
                 }
@@ -358,7 +357,7 @@ namespace AppContainer
                 if (IdTipoAnomalia != null)
                 {
                     // Anomaly type 60 skips every remaining check, including times and containers.
-                    if ((int)IdTipoAnomalia == 60)
+                    if (IdTipoAnomalia == 60)
                     {
                         GestisciAnomalia = true;
                     }
@@ -759,9 +758,9 @@ namespace AppContainer
                     // not carry over.
                     EccezioneTimeOut = false;
                     AppGlobal.getInstance().WriteInfoLog("Chiamata servizio SalvaDati_Tappa");
-                    AppContainer.WSServizi.AuthHeader ah1 = new AppContainer.WSServizi.AuthHeader();
-                    ah1.Username = "<username>";
-                    ah1.Password = "<password>";
+                    AppContainer.WSServizi.AuthHeader header = new AppContainer.WSServizi.AuthHeader();
+                    header.Username = "<username>";
+                    header.Password = "<password>";
                     var ws = new AppContainer.WSServizi.Servizi();
                     // The base URL resource is joined directly to "Servizi.asmx", so it must end
                     // with a slash.
@@ -770,7 +769,7 @@ namespace AppContainer
                     // HttpWebClientProtocol.Timeout is in milliseconds, so the resource is read as
                     // milliseconds.
                     ws.Timeout = Convert.ToInt32(Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
-                    ws.AuthHeaderValue = ah1;
+                    ws.AuthHeaderValue = header;
                     ws.SalvaDati_Tappa(objSerialized, (int)boUtente.IdUtente);
                 }
                 catch (System.Net.WebException wEx)
@@ -808,11 +807,11 @@ namespace AppContainer
             // The hour is not padded here. For example, 9 hours and 5 minutes gives "9:05", while
             // GestisciRigheTabellaView writes "09:05". Both forms split on ':' and parse to the
             // same values.
-            string test = string.Format("{0}:{1}", oraCorrente.ToString(), minutiCorrenti.ToString().PadLeft(2, '0'));
-            txtArrivatoA.Text = test;
+            string orario = string.Format("{0}:{1}", oraCorrente.ToString(), minutiCorrenti.ToString().PadLeft(2, '0'));
+            txtArrivatoA.Text = orario;
             if (boTappa.Evento_DataOraInizio != null)
             {
-                txtOra.Text = test;
+                txtOra.Text = orario;
 
             }
             else
@@ -821,21 +820,21 @@ namespace AppContainer
                 {
                     if (boTappa.ArrivatoA != null)
                     {
-                        txtOra.Text = test;
+                        txtOra.Text = orario;
                         // Once the arrival is recorded, the arrival field shows that stored time
                         // and the time field gets the current time as the proposed start.
-                        test = string.Format("{0}:{1}", boTappa.ArrivatoA.Value.Hour.ToString(), boTappa.ArrivatoA.Value.Minute.ToString().PadLeft(2, '0'));
-                        txtArrivatoA.Text = test;
+                        orario = string.Format("{0}:{1}", boTappa.ArrivatoA.Value.Hour.ToString(), boTappa.ArrivatoA.Value.Minute.ToString().PadLeft(2, '0'));
+                        txtArrivatoA.Text = orario;
                     }
                     else
                     {
-                        txtArrivatoA.Text = test;
+                        txtArrivatoA.Text = orario;
                         txtOra.Text = "";
                     }
                 }
                 else
                 {
-                    txtOra.Text = test;
+                    txtOra.Text = orario;
                 }
 
             }
@@ -852,8 +851,8 @@ namespace AppContainer
             // starting value of a picker that has not been built yet.
             oraCorrente = e.HourOfDay;
             minutiCorrenti = e.Minute;
-            string test = string.Format("{0}:{1}", oraCorrente.ToString(), minutiCorrenti.ToString().PadLeft(2, '0'));
-            txtArrivatoA.Text = test;
+            string orario = string.Format("{0}:{1}", oraCorrente.ToString(), minutiCorrenti.ToString().PadLeft(2, '0'));
+            txtArrivatoA.Text = orario;
             AppGlobal.getInstance().WriteInfoLog("End: ModificaTappa.TimePickerCallback");
 
         }
@@ -862,8 +861,8 @@ namespace AppContainer
             AppGlobal.getInstance().WriteInfoLog("Start: ModificaTappa.TimePickerCallback");
             oraCorrente = e.HourOfDay;
             minutiCorrenti = e.Minute;
-            string test = string.Format("{0}:{1}", oraCorrente.ToString(), minutiCorrenti.ToString().PadLeft(2, '0'));
-            txtOra.Text = test;
+            string orario = string.Format("{0}:{1}", oraCorrente.ToString(), minutiCorrenti.ToString().PadLeft(2, '0'));
+            txtOra.Text = orario;
             AppGlobal.getInstance().WriteInfoLog("End: ModificaTappa.TimePickerCallback");
 
         }
