@@ -182,7 +182,7 @@ namespace AppContainer
                     return;
                 }; // fine child click
 
-                rimuoviAccesso.Click += new EventHandler(rimuoviAccesso_Click);
+                rimuoviAccesso.Click += rimuoviAccesso_Click;
 
             }
             catch (Exception ex)
@@ -206,11 +206,11 @@ namespace AppContainer
             Android.App.AlertDialog.Builder dlgAlert = new Android.App.AlertDialog.Builder(this);
             dlgAlert.SetMessage(messaggio);
             dlgAlert.SetTitle("Richiesta di conferma.");
-            dlgAlert.SetNegativeButton("Annulla", (EventHandler<DialogClickEventArgs>)delegate(object sender, DialogClickEventArgs e)
+            dlgAlert.SetNegativeButton("Annulla", delegate(object sender, DialogClickEventArgs e)
             {
                 dlgAlert.Dispose();
             });
-            dlgAlert.SetPositiveButton("Conferma", (EventHandler<DialogClickEventArgs>)delegate(object sender, DialogClickEventArgs e)
+            dlgAlert.SetPositiveButton("Conferma", delegate(object sender, DialogClickEventArgs e)
             {
                 dlgAlert.Dispose();
 

@@ -44,7 +44,7 @@ namespace AppContainer
 				TextView txtDescServizio = FindViewById<TextView>(Resource.Id.txtLabelServizio);
 				if (!string.IsNullOrEmpty(boServizio.Servizio_DescrizioneBreve))
 				{
-					txtDescServizio.Text = boServizio.Servizio_DescrizioneBreve.ToString();		
+					txtDescServizio.Text = boServizio.Servizio_DescrizioneBreve;		
 				}
 
 				TextView txtNote = FindViewById<TextView>(Resource.Id.txtNote);
@@ -55,7 +55,7 @@ namespace AppContainer
 				Window.SetSoftInputMode(SoftInput.StateHidden);
 				if (!string.IsNullOrEmpty(boServizio.Servizio_Note))
 				{
-					txtNote.Text = boServizio.Servizio_Note.ToString();
+					txtNote.Text = boServizio.Servizio_Note;
 				}
 				Button btnSalva = FindViewById<Button>(Resource.Id.btnSalva);
 				btnSalva.Click += (object sender, EventArgs e) =>
@@ -134,7 +134,7 @@ namespace AppContainer
 			try
 			{
 				EditText txtNote = FindViewById<EditText>(Resource.Id.txtNote);
-				boServizio.Servizio_Note = txtNote.Text.ToString();
+				boServizio.Servizio_Note = txtNote.Text;
 				string boServizioModificato = JsonConvert.SerializeObject(boServizio);
 
 				ISharedPreferences sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
