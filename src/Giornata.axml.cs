@@ -136,7 +136,7 @@ namespace AppContainer {
 					ShowDialog(2);
 				};
 
-				btnConfermaGiornata.Click += delegate(object e, EventArgs o) 
+				btnConfermaGiornata.Click += delegate(object sender, EventArgs e) 
 				{
 					string msg = Valida();
 					if(msg == ""){
@@ -203,15 +203,15 @@ namespace AppContainer {
 	                                EccezioneTimeOut = false;
 
 	                                AppGlobal.getInstance().WriteInfoLog("Chiamata servizio SalvaDati_Giornata");
-	                                AuthHeader a = new AuthHeader();
-	                                a.Username = "SERVICE_USERNAME";
-	                                a.Password = "SERVICE_PASSWORD";
+	                                AuthHeader header = new AuthHeader();
+	                                header.Username = "SERVICE_USERNAME";
+	                                header.Password = "SERVICE_PASSWORD";
 
 	                                Giornate wsg = new Giornate();
 	                                string serviceUri = Android.App.Application.Context.Resources.GetString(Resource.String.URL_WebService) + "Giornate.asmx";
 	                                wsg.Url = serviceUri;
 	                                wsg.Timeout = Convert.ToInt32(Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut_WebService));
-	                                wsg.AuthHeaderValue = a;
+	                                wsg.AuthHeaderValue = header;
 	                                wsg.SalvaDati_Giornata(classeJson, Convert.ToInt32(IdUtente));
 	                            }
 	                            catch (Exception ex)
@@ -237,7 +237,7 @@ namespace AppContainer {
 							if( EccezioneTimeOut ){
 								string msgErroreTimeOut = Android.App.Application.Context.Resources.GetString(Resource.String.TimeOut_WebService_Testo);
 								AndHUD.Shared.ShowToast(this, msgErroreTimeOut, MaskType.None, null, true,
-									null, new Action(andHudCallBack));
+									null, andHudCallBack);
 							}
 						});													
 					}else{

@@ -126,8 +126,8 @@ namespace AppContainer
 						testoChiudiGiornata.Visibility = ViewStates.Gone;
 						chiudiApp.Visibility = ViewStates.Gone;
 						rimuoviAccesso.Visibility = ViewStates.Visible;
-						TextView prova=FindViewById<TextView>(Resource.Id.textView1);
-						prova.Text += " "+ boUtente.Nome + " "+ boUtente.Cognome;
+						TextView txtUtenteVisibile=FindViewById<TextView>(Resource.Id.textView1);
+						txtUtenteVisibile.Text += " "+ boUtente.Nome + " "+ boUtente.Cognome;
 						// The web service call runs off the UI thread. Views are changed only
 						// inside RunOnUiThread in the continuation.
 						var task = Task.Factory.StartNew (() => 
@@ -163,7 +163,7 @@ namespace AppContainer
 								EccezioneTimeOut=true;
 							}
 						}).ContinueWith (res => {
-							RunOnUiThread(new Action(() => {
+							RunOnUiThread(() => {
 								try
 								{
 									// On a connection failure the buttons stay hidden. The toast
@@ -252,7 +252,7 @@ namespace AppContainer
 									AppGlobal.getInstance().WriteErrorLog("Errore: "+ex.Message);
 									GestLog.InviaLog();
 								}
-							}));
+							});
 							// Dismiss and the toast run on the worker thread right after
 							// RunOnUiThread is posted, not after the UI update finishes.
 							AndHUD.Shared.Dismiss (this);

@@ -141,7 +141,7 @@ namespace AppContainer
 												EccezioneTimeOut=true;
 											}
 										}).ContinueWith(res => {
-											RunOnUiThread(new Action(() => {
+											RunOnUiThread(() => {
 												try
 												{
 													if (EccezioneTimeOut==false)
@@ -159,8 +159,8 @@ namespace AppContainer
 															// remembered copy is written only when the checkbox
 															// is ticked, and removed otherwise.
 															prefsEditor.PutString("UtenteCorrente",UtenteJson);
-															bool checked1 = FindViewById<CheckBox>(Resource.Id.checkRimanerConnesso).Checked; 
-															if (checked1 == true)
+															bool rimanereConnesso = FindViewById<CheckBox>(Resource.Id.checkRimanerConnesso).Checked; 
+															if (rimanereConnesso == true)
 															{                                    
 																prefsEditor.Remove("UtenteRicorda");
 																prefsEditor.PutString("UtenteRicorda", UtenteJson);
@@ -184,7 +184,7 @@ namespace AppContainer
 													AppGlobal.getInstance().WriteErrorLog("Errore: "+ex.Message);
 													GestLog.InviaLog();
 												}
-											}));
+											});
 											AndHUD.Shared.Dismiss(this);
 											if (EccezioneTimeOut==true)
 											{
