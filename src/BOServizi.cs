@@ -44,12 +44,10 @@ namespace AppContainer
 
             // With no saved user, driver code 0 is sent to the service.
             int intAutistaCodice = 0;
-            string jsonUtente;
             if (StringaUtenteCorrente != "")
             {
                 BOUtente utenteCorrente = new BOUtente();
-                jsonUtente = StringaUtenteCorrente;
-                utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(jsonUtente);
+                utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(StringaUtenteCorrente);
                 intAutistaCodice = utenteCorrente.AutistaCodice;
             }
 

@@ -88,9 +88,7 @@ namespace AppContainer
             string StringaUtenteCorrente = "";
             StringaUtenteCorrente = prefs.GetString("UtenteCorrente", "");
             BOUtente utenteCorrente = new BOUtente();
-            string jsonUtente;
-            jsonUtente = StringaUtenteCorrente;
-            utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(jsonUtente);
+            utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(StringaUtenteCorrente);
 
             foreach (BOTappa BoTapp in ListaServiziTappe[groupPosition].Tappe)
             {
@@ -251,9 +249,7 @@ namespace AppContainer
             string StringaUtenteCorrente = "";
             StringaUtenteCorrente = prefs.GetString("UtenteCorrente", "");
             BOUtente utenteCorrente = new BOUtente();
-            string jsonUtente;
-            jsonUtente = StringaUtenteCorrente;
-            utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(jsonUtente);             
+            utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(StringaUtenteCorrente);             
 
 
             // per ogni tappa devo visualizzare

@@ -87,9 +87,7 @@ namespace AppContainer
                 BOUtente utenteCorrente = new BOUtente();
                 if (StringaUtenteCorrente != "")
                 {
-                    string jsonUtente;
-                    jsonUtente = StringaUtenteCorrente;
-                    utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(jsonUtente);
+                    utenteCorrente = JsonConvert.DeserializeObject<BOUtente>(StringaUtenteCorrente);
                     txtUtenteVisibile.Text += (" " + utenteCorrente.Nome + " " + utenteCorrente.Cognome);
                 }
 
